@@ -71,9 +71,9 @@ public class VeldaRoTests : IDisposable
     {
         DateTime before = DateTime.Now;
         new logfunction().Write("x {0}", 5);
-        string text = File.ReadAllText(Path.Combine("log", before.ToString("yyyy-MM-dd") + ".txt"), Encoding.Unicode);
-        Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d x 5" + Environment.NewLine + "$", text);
-        Assert.StartsWith(before.ToString("yyyy/MM/dd"), text);
+        string text = Encoding.Unicode.GetString(File.ReadAllBytes(Path.Combine("log", before.ToString("yyyy-MM-dd") + ".txt")));
+        Assert.Matches(@"^\uFEFF\d{4}/\d\d/\d\d \d\d:\d\d:\d\d x 5" + Environment.NewLine + "$", text);
+        Assert.StartsWith("\uFEFF" + before.ToString("yyyy/MM/dd"), text);
     }
 
     [Fact]
