@@ -33,10 +33,10 @@ int SetHTSPDiskButton(int index, int value)
     int n = read_lines(), i;
     FILE *f;
     if (index < 0 || index >= INDEX_COUNT) return 0;
-    for (i = n; i <= index; i++) strcpy(lines[i], "0");
+    for (; n <= index; n++) strcpy(lines[n], "0");
     snprintf(lines[index], sizeof lines[index], "%d", value);
     f = fopen("selnolio.txt", "w");
-    for (i = 0; i < n || i <= index; i++) fprintf(f, "%s\n", lines[i]);
+    for (i = 0; i < n; i++) fprintf(f, "%s\n", lines[i]);
     fclose(f);
     return 0;
 }

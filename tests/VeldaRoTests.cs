@@ -89,10 +89,9 @@ public class VeldaRoTests : IDisposable
     [Fact]
     public void PressRunsTheBaysProgramOnceLightsItsLedAndLogs()
     {
-        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VeldaRo.ini"), "VeldaRo.ini");
+        IniFile ini = Settings(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VeldaRo.ini")));
         File.WriteAllText("press.sh", "#!/bin/sh\necho ran >> " + Path.Combine(dir, "ran.txt") + "\n");
         System.Diagnostics.Process.Start("chmod", "+x press.sh").WaitForExit();
-        IniFile ini = new IniFile(Path.Combine(dir, "VeldaRo.ini"));
         ini.IniWriteValue("Disk2", "LogEvent", "YES");
         ini.IniWriteValue("Disk2", "IsCustomProgramButtonPressed", "YES");
         ini.IniWriteValue("Disk2", "CustomProgramButtonPressed", Path.Combine(dir, "press.sh"));
