@@ -53,7 +53,8 @@ public class VeldaRoTests : IDisposable
         Assert.Equal(30, settings.ScanInterval);
 
         ini.IniWriteValue("Disk2", "DiskUsage", "");
-        Assert.Throws<FormatException>(() => ini.IniGetConfigSettings(2, ref settings));
+        ini.IniGetConfigSettings(2, ref settings);
+        Assert.Equal(0, settings.DiskUsage);
     }
 
     [Fact]

@@ -101,10 +101,9 @@ namespace Ini
             configSettings.CustomProgramDiskUnPlugged = IniReadValue(section, iniFileItems[13]);
             configSettings.CustomProgramDiskUnPluggedHidden = (IniReadValue(section, iniFileItems[14]) == "YES") ? true : false;
             configSettings.CheckDiskUsage = (IniReadValue(section, iniFileItems[15]) == "YES") ? true : false;
-            // An empty or non-numeric DiskUsage or ScanInterval makes Convert.ToInt32 throw a
-            // FormatException, because a missing key reads back as "" rather than a number.
-            configSettings.DiskUsage = Convert.ToInt32(IniReadValue(section, iniFileItems[16]));
-            configSettings.ScanInterval = Convert.ToInt32(IniReadValue(section, iniFileItems[17]));
+            // A missing, empty or non-numeric DiskUsage or ScanInterval reads as 0.
+            int.TryParse(IniReadValue(section, iniFileItems[16]), out configSettings.DiskUsage);
+            int.TryParse(IniReadValue(section, iniFileItems[17]), out configSettings.ScanInterval);
             configSettings.IsCustomProgramDiskUsage = (IniReadValue(section, iniFileItems[18]) == "YES") ? true : false;
             configSettings.CustomProgramDiskUsage = IniReadValue(section, iniFileItems[19]);
             configSettings.CustomProgramDiskUsageHidden = (IniReadValue(section, iniFileItems[20]) == "YES") ? true : false;
