@@ -47,8 +47,8 @@ public class VeldaRoTests : IDisposable
         ini.IniGetConfigSettings(2, ref settings);
         Assert.True(settings.LogEvent);
         Assert.False(settings.CheckDiskUsage);
-        Assert.Equal("plug.sh", settings.CustomPogramDiskPlugged);
-        Assert.True(settings.CustomPogramDiskPluggedHidden);
+        Assert.Equal("plug.sh", settings.CustomProgramDiskPlugged);
+        Assert.True(settings.CustomProgramDiskPluggedHidden);
         Assert.Equal(85, settings.DiskUsage);
         Assert.Equal(30, settings.ScanInterval);
 

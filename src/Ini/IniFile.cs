@@ -63,8 +63,8 @@ namespace Ini
             public string CustomProgramButtonPressed;
             public bool CustomProgramButtonPressedHidden;
             public bool IsCustomProgramDiskPlugged;
-            public string CustomPogramDiskPlugged;
-            public bool CustomPogramDiskPluggedHidden;
+            public string CustomProgramDiskPlugged;
+            public bool CustomProgramDiskPluggedHidden;
             public bool IsCustomProgramDiskUnPlugged;
             public string CustomProgramDiskUnPlugged;
             public bool CustomProgramDiskUnPluggedHidden;
@@ -95,8 +95,8 @@ namespace Ini
             configSettings.CustomProgramButtonPressed = IniReadValue(section, iniFileItems[7]);
             configSettings.CustomProgramButtonPressedHidden = (IniReadValue(section, iniFileItems[8]) == "YES") ? true : false;
             configSettings.IsCustomProgramDiskPlugged = (IniReadValue(section, iniFileItems[9]) == "YES") ? true : false;
-            configSettings.CustomPogramDiskPlugged = IniReadValue(section, iniFileItems[10]);
-            configSettings.CustomPogramDiskPluggedHidden = (IniReadValue(section, iniFileItems[11]) == "YES") ? true : false;
+            configSettings.CustomProgramDiskPlugged = IniReadValue(section, iniFileItems[10]);
+            configSettings.CustomProgramDiskPluggedHidden = (IniReadValue(section, iniFileItems[11]) == "YES") ? true : false;
             configSettings.IsCustomProgramDiskUnPlugged = (IniReadValue(section, iniFileItems[12]) == "YES") ? true : false;
             configSettings.CustomProgramDiskUnPlugged = IniReadValue(section, iniFileItems[13]);
             configSettings.CustomProgramDiskUnPluggedHidden = (IniReadValue(section, iniFileItems[14]) == "YES") ? true : false;
