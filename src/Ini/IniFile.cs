@@ -43,7 +43,7 @@ namespace Ini
             StringBuilder buffer = new StringBuilder(255);
             // The empty default makes a missing section or key read as "", with no way to tell it
             // apart from an empty value.
-            int i = GetPrivateProfileString(Section, Key, "", buffer, 255, this.path);
+            GetPrivateProfileString(Section, Key, "", buffer, 255, this.path);
             return buffer.ToString();
         }
 
